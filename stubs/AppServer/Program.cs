@@ -19,8 +19,7 @@ namespace AppServer {
         }
 
         static void Main(string[] args) {
-            Open(args[0]);
-            Console.WriteLine($"AppServer listening at net.tcp://localhost:{args[0]}/IKSoAcccoWCF");
+            Console.WriteLine("AppServer listening at " + Open(args[0]).Description.Endpoints[0].Address);
             Thread.Sleep(Timeout.Infinite);
         }
     }
