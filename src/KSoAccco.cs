@@ -47,8 +47,10 @@ namespace KSoAcccoBD {
             g_valueA = valueA;
             g_valueB = valueB;
 
-            // Replaces the proxy without closing the previous one; every later call, retries
-            // included, uses this channel.
+            // Aborts the previous proxy, which may be faulted, and replaces it; every later call,
+            // retries included, uses this channel.
+            if (com != null)
+                ((IClientChannel)com).Abort();
             com = (new ServiceWrapper<KSoAcccoBD.ServiceReference.IKSoAcccoWCF>(valueA, valueB)).Channel;
             return;
         }
@@ -94,13 +96,9 @@ namespace KSoAcccoBD {
                     return objEscribir;
 
             } catch (TimeoutException tex) {//Error de conexion
-                InicializaServer();
-                objEscribir = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
-
-                if (objEscribir == null)
-                    return DBNull.Value;
-                else
-                    return objEscribir;
+                // Not retried: the server may already have applied the delta.
+                throw new COMException(tex.GetType().FullName +
+                    Message);
 
             } catch (Exception ex) {//Resto de Errores
                 throw new COMException(ex.GetType().FullName + ex.Message);
@@ -448,12 +446,8 @@ namespace KSoAcccoBD {
             catch (System.TimeoutException tex)
 
             {
-                InicializaServer();
-                object[] DataIN = (object[])pDataIN;
-                object[] myDataOut;
-                int out_col = com.EjecutarSQL(DataIN, out myDataOut, out pStError);
-                pDataOUT = myDataOut;
-                return out_col;
+                // Not retried: the server may still complete the statements.
+                throw new COMException(tex.GetType().FullName + "  " + Message);
             }
             catch (Exception ex)
             {

@@ -4,8 +4,10 @@ namespace KSoAcccoBD.Tests {
     using System.Linq;
     using System.Net;
     using System.Net.Sockets;
+    using System.Reflection;
     using System.Runtime.InteropServices;
     using System.ServiceModel;
+    using System.Threading;
     using Xunit;
 
     /// <summary>
@@ -16,7 +18,7 @@ namespace KSoAcccoBD.Tests {
         readonly string port;
         ServiceHost host;
         readonly KSoAccco server = new KSoAccco();
-        readonly StringWriter console = new StringWriter();
+        readonly SlowWriter console = new SlowWriter();
 
         public KSoAcccoTests() {
             var listener = new TcpListener(IPAddress.Loopback, 0);
@@ -116,6 +118,38 @@ namespace KSoAcccoBD.Tests {
             Assert.Equal("AS_GetRecords|CLIENTES|5|0|x||",
                 server.AS_GetRecords("CLIENTES", 5, out _, 0, "x", ref parameters, ref owner));
             Assert.Equal(2, console.ToString().Split('\n').Count(l => l.Trim() == "ProgramLogin|ana|clave"));
+        }
+
+        /// <summary>
+        /// Holds up the server's answer for two seconds after it has logged a call that starts with
+        /// Slow.
+        /// </summary>
+        class SlowWriter : StringWriter {
+            public string Slow = "-";
+            public override void WriteLine(string value) {
+                base.WriteLine(value);
+                if (value.StartsWith(Slow)) Thread.Sleep(2000);
+            }
+        }
+
+        void ShortTimeout(string slow) {
+            console.Slow = slow;
+            var com = (IContextChannel)typeof(KSoAccco).GetField("com", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(server);
+            com.OperationTimeout = TimeSpan.FromSeconds(1);
+        }
+
+        [Fact]
+        public void Timeout_AfterTheServerApplied_IsReportedAndNotSentAgain() {
+            Login();
+            ShortTimeout("AS_ApplyUpdates");
+            object owner = null;
+            Assert.Throws<COMException>(() => server.AS_ApplyUpdates("CLIENTES", "delta", 0, out _, ref owner));
+            server.Set_Appserver("localhost", port);
+            Login();
+            ShortTimeout("EjecutarSQL");
+            Assert.Throws<COMException>(() => server.EjecutarSQL(new object[] { "insert" }, out _, out _));
+            Assert.Single(console.ToString().Split('\n'), l => l.StartsWith("AS_ApplyUpdates|"));
+            Assert.Single(console.ToString().Split('\n'), l => l.StartsWith("EjecutarSQL|"));
         }
 
         [Fact]
