@@ -52,7 +52,6 @@ namespace KSoAcccoBD {
             if (com != null)
                 ((IClientChannel)com).Abort();
             com = (new ServiceWrapper<KSoAcccoBD.ServiceReference.IKSoAcccoWCF>(valueA, valueB)).Channel;
-            return;
         }
 
         #region Excepciones WCF
@@ -484,7 +483,7 @@ namespace KSoAcccoBD {
             {
                 pDataOut = 0;
                 pStError = tex.Message;
-                return 0; ;
+                return 0;
             }
             catch (Exception ex)
             {
