@@ -123,32 +123,32 @@ namespace KSoAcccoBD {
                 vParam[0] = Params;
             }
 
-            object objPrivate;
+            object objRegistros;
 
             try {
-                objPrivate = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options,
+                objRegistros = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options,
                     CommandText, ref vParam, ref OwnerData);
                 // Params is returned to the COM caller as "" and not as the array the service may
                 // have modified.
                 Params = "";
-                return objPrivate;
+                return objRegistros;
 
             } catch (System.ServiceModel.FaultException fex) {
                 throw new COMException(fex.Message);
 
             } catch (CommunicationException cex) {
                 InicializaServer();
-                objPrivate = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options,
+                objRegistros = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options,
                     CommandText, ref vParam, ref OwnerData);
                 Params = "";
-                return objPrivate;
+                return objRegistros;
 
             } catch (TimeoutException tex) {
                 InicializaServer();
-                objPrivate = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options,
+                objRegistros = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options,
                     CommandText, ref vParam, ref OwnerData);
                 Params = "";
-                return objPrivate;
+                return objRegistros;
 
             } catch (Exception ex) {
                 throw new COMException(ex.GetType().FullName + ex.Message);
@@ -269,11 +269,11 @@ namespace KSoAcccoBD {
                 g_data_in = p_data_in;
                 // A non-array input makes the cast throw; it is caught by the general handler and
                 // rethrown as a COMException.
-                object[] x = (object[])p_data_in;
-                object[] y;
+                object[] DataIN = (object[])p_data_in;
+                object[] DataOUT;
 
-                int ret = com.ProgramLogin(x, out y, out p_txtError);
-                p_data_out = y;
+                int ret = com.ProgramLogin(DataIN, out DataOUT, out p_txtError);
+                p_data_out = DataOUT;
 
                 return ret;
 
@@ -307,10 +307,10 @@ namespace KSoAcccoBD {
                 DataIN = (object[])pDataIN;
 
             try {
-                object[] y;
+                object[] DataOUT;
 
-                int ret = com.Generic(DataIN, out y);
-                pDataOUT = y;
+                int ret = com.Generic(DataIN, out DataOUT);
+                pDataOUT = DataOUT;
                 return ret;
 
             } catch (System.ServiceModel.FaultException fault) {
@@ -384,8 +384,8 @@ namespace KSoAcccoBD {
         public int GenerarRMT(object pDataIN) {
             try {
                 object[] DataIN = (object[])pDataIN;
-                int out_col = com.GenerarRMT(DataIN);
-                return out_col;
+                int ret = com.GenerarRMT(DataIN);
+                return ret;
             } catch (System.ServiceModel.FaultException fault) {
                 throw new COMException(fault.Message);
             } catch (System.ServiceModel.CommunicationException cex) {
@@ -423,9 +423,9 @@ namespace KSoAcccoBD {
             {
                 object[] DataIN = (object[])pDataIN;
                 object[] myDataOut;
-                int out_col = com.EjecutarSQL(DataIN, out myDataOut, out pStError);
+                int ret = com.EjecutarSQL(DataIN, out myDataOut, out pStError);
                 pDataOUT = myDataOut;
-                return out_col;
+                return ret;
             }
             catch (System.ServiceModel.FaultException fault)
             {
@@ -438,9 +438,9 @@ namespace KSoAcccoBD {
                 InicializaServer();
                 object[] DataIN = (object[])pDataIN;
                 object[] myDataOut;
-                int out_col = com.EjecutarSQL(DataIN, out myDataOut, out pStError);
+                int ret = com.EjecutarSQL(DataIN, out myDataOut, out pStError);
                 pDataOUT = myDataOut;
-                return out_col;
+                return ret;
             }
             catch (System.TimeoutException tex)
 
@@ -462,9 +462,9 @@ namespace KSoAcccoBD {
             {
                 object[] DataIn = (object[])pDataIn;
                 object[] DataOut;
-                int out_col = com.Procesar(DataIn, out DataOut, out pStError);
+                int ret = com.Procesar(DataIn, out DataOut, out pStError);
                 pDataOut = DataOut;
-                return out_col;
+                return ret;
             }
             catch (System.ServiceModel.FaultException fault)
             {
@@ -499,9 +499,9 @@ namespace KSoAcccoBD {
             {
                 object[] DataIn = (object[])pDataIn;
                 object[] myDataOut;
-                int out_col = com.Progreso(DataIn, out myDataOut, out pStError);
+                int ret = com.Progreso(DataIn, out myDataOut, out pStError);
                 pDataOut = myDataOut;
-                return out_col;
+                return ret;
             }
             catch (System.ServiceModel.FaultException fault)
             {
@@ -514,9 +514,9 @@ namespace KSoAcccoBD {
                 InicializaServer();
                 object[] DataIn = (object[])pDataIn;
                 object[] myDataOut;
-                int out_col = com.Progreso(DataIn, out myDataOut, out pStError);
+                int ret = com.Progreso(DataIn, out myDataOut, out pStError);
                 pDataOut = myDataOut;
-                return out_col;
+                return ret;
             }
             catch (System.TimeoutException tex)
 
@@ -524,9 +524,9 @@ namespace KSoAcccoBD {
                 InicializaServer();
                 object[] DataIn = (object[])pDataIn;
                 object[] myDataOut;
-                int out_col = com.Progreso(DataIn, out myDataOut, out pStError);
+                int ret = com.Progreso(DataIn, out myDataOut, out pStError);
                 pDataOut = myDataOut;
-                return out_col;
+                return ret;
             }
             catch (Exception ex)
             {
