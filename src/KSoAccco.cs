@@ -384,8 +384,7 @@ namespace KSoAcccoBD {
         public int GenerarRMT(object pDataIN) {
             try {
                 object[] DataIN = (object[])pDataIN;
-                int ret = com.GenerarRMT(DataIN);
-                return ret;
+                return com.GenerarRMT(DataIN);
             } catch (System.ServiceModel.FaultException fault) {
                 throw new COMException(fault.Message);
             } catch (System.ServiceModel.CommunicationException cex) {
